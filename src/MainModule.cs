@@ -166,8 +166,8 @@ namespace FolderShare
        * */
         private static void ConsoleOutput(int code)
         {
-            // Codes 1 and 11 are not WMI values. Delete gives -1 when no share matches, and this
-            // switch prints nothing for -1. ChangeCesPath gives 11 when the folder is missing.
+            // Codes 1 and 11 are not WMI values. Delete gives 1 when no share matches.
+            // ChangeCesPath gives 11 when the folder is missing.
             // Codes 3 to 7 and any unknown code print nothing.
             switch (code)
             {
@@ -346,9 +346,9 @@ namespace FolderShare
 
             try
             {
-                // This stays -1 when no type-0 share matches the name, and that becomes the return
+                // This stays 1 when no type-0 share matches the name, and that becomes the return
                 // value.
-                int errorCode = -1;
+                int errorCode = 1;
 
                 ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("select * from win32_share where type = 0");
 
