@@ -34,9 +34,6 @@ namespace System.Management
         /// <returns>The out parameters, with ReturnValue</returns>
         public ManagementBaseObject InvokeMethod(string methodName, ManagementBaseObject inParameters, InvokeMethodOptions options)
         {
-            if (!string.Equals((string)this["__CLASS"], Win32Share.ClassName, StringComparison.OrdinalIgnoreCase))
-                throw new NotSupportedException((string)this["__CLASS"]);
-
             ManagementBaseObject outParameters = new ManagementBaseObject();
 
             switch (methodName)
@@ -57,10 +54,9 @@ namespace System.Management
     /// <summary>A WMI class, such as Win32_Share</summary>
     public class ManagementClass : ManagementObject
     {
-        /// <param name="path">The class name</param>
+        /// <param name="path">The class name; the stand-in knows only Win32_Share</param>
         public ManagementClass(string path)
         {
-            this["__CLASS"] = path;
         }
 
         /// <returns>An empty object for the method's in parameters</returns>

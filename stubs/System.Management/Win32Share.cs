@@ -26,7 +26,6 @@ namespace System.Management
             {
                 ManagementObject share = new ManagementObject();
 
-                share["__CLASS"] = ClassName;
                 share["Name"] = fields[0];
                 share["Path"] = fields[1];
                 share["Description"] = fields[2];
